@@ -21,8 +21,7 @@ namespace Compression
             var bits = Environment.Is64BitProcess ? "64" : "32";
             var assemblyLocation = Assembly.GetExecutingAssembly().Location;
             var location = Path.GetDirectoryName(assemblyLocation);
-            var assemblyPath = Path.Combine(location, $"{bits}Bit\\");
-            return assemblyPath;
+            return Path.Combine(location, $"{bits}Bit\\");
         }
 
         private static Assembly CurrentDomainOnAssemblyResolve(object sender, ResolveEventArgs args)
